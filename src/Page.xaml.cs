@@ -214,13 +214,13 @@ namespace Wumpus
                     wumpusRoom.WumpusDistance = 0;
                 }
                 // For each room X with undefined distance
-                // If one of the tunnels from X has a defined distance, X's distance
-                // is tunnel's distance + 1
+                // If one of the tunnels from X got its distance in the previous sweep, X's
+                // distance is tunnel's distance + 1
                 bool changed = true;
                 // Repeated sweeps until nothing changes form a breadth-first fill: a room only
                 // gets a value once, and in a later sweep than its neighbour, so the first value
                 // it gets is the shortest distance. Rooms unreachable from the Wumpus keep -1.
-                while (changed)
+                for (int distance = 0; changed; distance++)
                 {
                     changed = false;
                     for (int i = 1; i < Rooms.Count; i++)
@@ -229,7 +229,7 @@ namespace Wumpus
                         {
                             foreach (Room tunnelTo in Rooms[i].Tunnels)
                             {
-                                if (tunnelTo.WumpusDistance >= 0)
+                                if (tunnelTo.WumpusDistance == distance)
                                 {
                                     Rooms[i].WumpusDistance = tunnelTo.WumpusDistance +1;
                                     changed = true;
@@ -257,10 +257,10 @@ namespace Wumpus
                 // Set the new pitRoom as distance 0
                 pitRoom.PitDistance = 0;
                 // For each room X with undefined distance
-                // If one of the tunnels from X has a defined distance, X's distance
-                // is tunnel's distance + 1
+                // If one of the tunnels from X got its distance in the previous sweep, X's
+                // distance is tunnel's distance + 1
                 bool changed = true;
-                while (changed)
+                for (int distance = 0; changed; distance++)
                 {
                     changed = false;
                     for (int i = 1; i < Rooms.Count; i++)
@@ -269,7 +269,7 @@ namespace Wumpus
                         {
                             foreach (Room tunnelTo in Rooms[i].Tunnels)
                             {
-                                if (tunnelTo.PitDistance >= 0)
+                                if (tunnelTo.PitDistance == distance)
                                 {
                                     Rooms[i].PitDistance = tunnelTo.PitDistance +1;
                                     changed = true;

@@ -189,6 +189,19 @@ namespace Wumpus.Tests
         }
 
         [Fact]
+        public void DistancesAreTheShortest()
+        {
+            Page page = Start();
+
+            page.WumpusRoom = page.Rooms[15];
+            page.PitRoom = page.Rooms[15];
+
+            Assert.Contains(page.Rooms[18], page.Rooms[15].Tunnels);
+            Assert.Equal(1, page.Rooms[18].WumpusDistance);
+            Assert.Equal(1, page.Rooms[18].PitDistance);
+        }
+
+        [Fact]
         public void CopiesDuringTheDelayIgnoreHoverAndClicks()
         {
             Page page = Start();
