@@ -18,7 +18,9 @@ Show(root, "");
 string line;
 while ((line = Console.ReadLine()) != null)
 {
-    string label = line.Trim().TrimStart('?').Trim();
+    string input = line.Trim();
+    bool hover = input.StartsWith("?");
+    string label = input.TrimStart('?').Trim();
     UserControl button = int.TryParse(label, out _) ? Showing(root, label) : null;
     if (button == null)
     {
@@ -27,7 +29,7 @@ while ((line = Console.ReadLine()) != null)
     }
     // Under the pointer is the button's topmost element: the last one its root panel holds.
     FrameworkElement under = ((Panel)button.Content).Children.Last();
-    if (line.Trim().StartsWith("?"))
+    if (hover)
     {
         Plugin.MouseEnter(under);
         Show(root, "");

@@ -22,9 +22,10 @@ namespace System.Windows.Media.Animation
             foreach (ObjectAnimationUsingKeyFrames animation in Children)
             {
                 object target = scope.FindName(animation.TargetName);
+                var property = target.GetType().GetProperty(animation.TargetProperty);
                 foreach (DiscreteObjectKeyFrame frame in animation.KeyFrames.OrderBy(f => f.KeyTime))
                 {
-                    target.GetType().GetProperty(animation.TargetProperty).SetValue(target, frame.Value);
+                    property.SetValue(target, frame.Value);
                 }
             }
         }

@@ -3,6 +3,7 @@
 // x:Name into the component's names, property elements, attached attributes and property
 // elements, content and element text. Element names are looked up among this stand-in's types.
 using System.Collections;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
@@ -22,8 +23,8 @@ namespace System.Windows
             Fill(component, XElement.Load(stream), component as FrameworkElement);
         }
 
-        private static Type TypeNamed(string name) =>
-            typeof(Xaml).Assembly.GetExportedTypes().Single(t => t.Name == name);
+        private static readonly Dictionary<string, Type> Types =
+            typeof(Xaml).Assembly.GetExportedTypes().ToDictionary(t => t.Name);
 
         private static void Fill(object target, XElement element, FrameworkElement scope)
         {
@@ -57,7 +58,7 @@ namespace System.Windows
 
         private static object Create(XElement element, FrameworkElement scope)
         {
-            Type type = TypeNamed(element.Name.LocalName);
+            Type type = Types[element.Name.LocalName];
             if (type.IsValueType)
             {
                 return FromText(type, element.Value.Trim());
@@ -75,9 +76,9 @@ namespace System.Windows
         {
             string[] parts = member.Split('.');
             string property = parts[parts.Length - 1];
-            if (parts.Length == 2 && !TypeNamed(parts[0]).IsInstanceOfType(target))
+            Type owner = parts.Length == 2 ? Types[parts[0]] : null;
+            if (owner != null && !owner.IsInstanceOfType(target))
             {
-                Type owner = TypeNamed(parts[0]);
                 if (owner.GetMethod("Get" + property)?.Invoke(null, new[] { target }) is IList attached)
                 {
                     attached.Add(value);
