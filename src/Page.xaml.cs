@@ -289,6 +289,11 @@ namespace Wumpus
         /// </summary>
         public void MoveToRoom(Room room)
         {
+            // A click during a fall is ignored: its move would take the timer field from the fall.
+            if (dt != null)
+            {
+                return;
+            }
             StackPanel tunnelsOverlay = new StackPanel();
             tunnelsOverlay.Margin = Tunnels.Margin;
             tunnelsOverlay.Orientation = Tunnels.Orientation;
@@ -364,10 +369,10 @@ namespace Wumpus
 
         private void FallPartTwo()
         {
-            // Reaching the pit on the last level ends the game and shows the victory grid with the
-            // clue set by BuildWorld.
+            // Reaching the pit on the last level, or again after it, ends the game and shows the
+            // victory grid with the clue set by BuildWorld.
             ++level;
-            if (level == levelDefs.Length)
+            if (level >= levelDefs.Length)
             {
                 // Victory!
                 VisualStateManager.GoToState(this, "Fallen", true);

@@ -159,6 +159,16 @@ namespace Wumpus.Tests
             Assert.True(Plugin.FireNextTimer(false));
             Assert.Equal("Alive NotFalling", States(page));
             Assert.False(Plugin.FireNextTimer(false));
+
+            // A click while falling leaves no copies over the next level's buttons.
+            page = Start();
+            int children = LayoutRoot(page).Children.Count;
+            Click(page, 1);
+            Plugin.FireNextTimer(false);
+            Plugin.MouseLeftButtonDown(Overlay(Buttons(page)[0]));
+            RunTimers();
+            Assert.Equal(children, LayoutRoot(page).Children.Count);
+            Assert.Same(page.Rooms[14], page.CurrentRoom);
         }
 
         [Fact]
@@ -176,6 +186,14 @@ namespace Wumpus.Tests
             }
             Assert.Equal("Alive Fallen", States(page));
             Assert.Equal("The Wumpus' dying words were cryptic:\r\nEye liner concerning Ms. Turner (6)", Text(page, "VictoryText"));
+
+            // Stepping out and back into the last pit keeps the victory.
+            Room pit = page.CurrentRoom;
+            Click(page, pit.Tunnels[0].RoomNumber);
+            RunTimers();
+            Click(page, pit.RoomNumber);
+            RunTimers();
+            Assert.Equal("Alive Fallen", States(page));
         }
 
         [Fact]
