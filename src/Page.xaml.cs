@@ -238,7 +238,6 @@ namespace Wumpus
                         }
                     }
                 }
-                return;
             }
         }
         public Room PitRoom
@@ -278,7 +277,6 @@ namespace Wumpus
                         }
                     }
                 }
-                return;
             }
         }
         
